@@ -22,7 +22,7 @@ static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (args.Length > 0) PlayerPrefs.path = args[0];
         Application.quitting += () => quit = true;
-        EngineLoop.scenes.AddRange(new Action[] { MainMenuScene, EmptyScene, EmptyScene, EmptyScene });
+        EngineLoop.scenes.AddRange(new Action[] { MainMenuScene, LevelScene, EmptyScene, EmptyScene });
         EngineLoop.Load(0);
         string line;
         while (!quit && (line = Console.ReadLine()) != null) Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
@@ -117,6 +117,16 @@ static class Program
 
     static void Button(string name, Action onClick, Transform parent = null) => Make(name, parent).AddComponent<Button>().onClick.AddListener(() => onClick());
 
+    static GameObject Box(string name, Vector3 min, Vector3 max, string layer = "Default", bool trigger = false)
+    {
+        var o = Make(name, null, (min + max) / 2);
+        o.layer = LayerMask.NameToLayer(layer);
+        var box = o.AddComponent<BoxCollider>();
+        box.size = max - min;
+        box.isTrigger = trigger;
+        return o;
+    }
+
     static EventReference Event(string path) => new EventReference { Path = path };
 
     static void EmptyScene() => Console.WriteLine("This scene is empty.");
@@ -137,5 +147,56 @@ static class Program
         menu.secretDoor = Make("SecretDoor").transform;
         Button("Play", menu.PlayButton, menu.panelUI.transform);
         Button("Quit", menu.QuitGame, menu.panelUI.transform);
+    }
+
+    /// <summary>The player, standing at the origin and facing +z, as scenes 1 and 3 hold it.</summary>
+    static PlayerController Player()
+    {
+        var player = Make("Player", null, new Vector3(0, 1.1f, 0));
+        player.AddComponent<CharacterController>();
+        player.AddComponent<PlayerInput>().actions = new PlayerInputActions().asset;
+        var controller = player.AddComponent<PlayerController>();
+        controller.cameraTransform = Make("PlayerCamera", player.transform, new Vector3(0, 0.7f, 0)).AddComponent<Camera>().transform;
+        var steps = player.AddComponent<PlayerMovementAudio>();
+        steps.footstepsEvent = Event("event:/Player/Footsteps");
+        steps.surfaceParameter = "Surface";
+        steps.playerController = controller;
+        steps.playerTransform = player.transform;
+        return controller;
+    }
+
+    /// <summary>
+    /// The cave: floors of Ground, Rock and Metal side by side along +x, a ledge ahead with a
+    /// ladder up its face, and a low beam behind the start.
+    /// </summary>
+    static void LevelScene()
+    {
+        var player = Player();
+        Box("GroundFloor", new Vector3(-6, -1, -12), new Vector3(6, 0, 12), "Ground");
+        Box("RockFloor", new Vector3(6, -1, -12), new Vector3(12, 0, 12), "Rock");
+        Box("MetalFloor", new Vector3(12, -1, -12), new Vector3(18, 0, 12), "Metal");
+        Box("Ledge", new Vector3(-3, -1, 12), new Vector3(3, 3, 16), "Rock");
+        Box("Ladder", new Vector3(-1, 0, 11.95f), new Vector3(1, 3, 12), trigger: true).tag = "Ladder";
+        Box("Beam", new Vector3(-6, 1.4f, -4), new Vector3(6, 1.8f, -3));
+
+        var manager = Make("GameManager").AddComponent<GameManager>();
+        manager.panel = Group("BlackPanel", 0);
+        manager.rumbleAudio = Make("Rumble");
+        manager.playerScript = player;
+
+        var settings = Make("SettingsMenu").AddComponent<SettingsMenu>();
+        settings.playerScript = player;
+        settings.settingsPanel = Make("SettingsPanel");
+        settings.quitPanel = Make("QuitPanel", settings.settingsPanel.transform, default, false);
+        settings.sensSlider = Make("Sensitivity", settings.settingsPanel.transform).AddComponent<Slider>();
+        settings.sensSlider.onValueChanged.AddListener(_ => settings.SensChange());
+        settings.audioSlider = Make("Volume", settings.settingsPanel.transform).AddComponent<Slider>();
+        settings.audioSlider.value = 1;
+        settings.audioSlider.onValueChanged.AddListener(_ => settings.AudioChange());
+        Button("Quit", settings.AskQuit, settings.settingsPanel.transform);
+        Button("No", settings.NoQuit, settings.quitPanel.transform);
+        Button("Yes", settings.QuitGame, settings.quitPanel.transform);
+        Make("AudioManager").AddComponent<AudioManager>();
+        Make("FMODEvents").AddComponent<FMODEvents>();
     }
 }

@@ -12,8 +12,11 @@ sealed class Game : IDisposable
 
     public Game(string prefs = null) => File.WriteAllText(Prefs, prefs ?? "{}");
 
-    /// <summary>Scene 0's Play on a first visit, then the level's 7 s opening.</summary>
-    public const string ToLevel = "click Play\nwait 23\nwait 7\n";
+    /// <summary>Scene 0's Play on a first visit, up to the level's first frames.</summary>
+    public const string ToLevel = "click Play\nwait 21\n";
+
+    /// <summary>Into the level and past its 7 s opening.</summary>
+    public const string ToPlay = ToLevel + "wait 7.2\n";
 
     public string Run(string commands)
     {
