@@ -77,7 +77,7 @@ static class Program
         return "";
     }
 
-    static string Describe(GameObject o) => $"{o.name}: {(o.activeInHierarchy ? "active" : "inactive")}, position {o.transform.position}, rotation {o.transform.rotation.eulerAngles}"
+    static string Describe(GameObject o) => $"{o.name}: {(o.activeInHierarchy ? "active" : "inactive")}, position {Numbers(o.transform.position)}, rotation {Numbers(o.transform.rotation.eulerAngles)}"
         + string.Concat(o.GetComponents<Component>().Select(part => part switch
         {
             TMP_Text t => $", text \"{t.text.Replace("\n", "\\n")}\" {t.color}{(t.enabled ? "" : " hidden")}",
@@ -91,6 +91,8 @@ static class Program
             PlayerController p => $", controls {p.controlScheme}",
             _ => "",
         }));
+
+    static string Numbers(Vector3 v) => $"({v.x:0.####}, {v.y:0.####}, {v.z:0.####})";
 
     static GameObject Make(string name, Transform parent = null, Vector3 position = default, bool active = true)
     {
@@ -198,5 +200,109 @@ static class Program
         Button("Yes", settings.QuitGame, settings.quitPanel.transform);
         Make("AudioManager").AddComponent<AudioManager>();
         Make("FMODEvents").AddComponent<FMODEvents>();
+        Puzzle(player);
+    }
+
+    static T Usable<T>(string name, Vector3 position = default) where T : Component, new()
+    {
+        var o = Make(name, null, position);
+        o.AddComponent<Usable>();
+        return o.AddComponent<T>();
+    }
+
+    /// <summary>The level's interactive objects, each with a Usable.</summary>
+    static void Puzzle(PlayerController player)
+    {
+        var fade = Group("FadePanel", 0);
+        var timer = Make("Timer").AddComponent<Timer>();
+        timer.timerUIPanel = Make("TimerPanel");
+        timer.timerUIText = Text("TimerText", "", timer.timerUIPanel.transform);
+        timer.timerDisplayText = Text("TimerDisplay", "");
+        timer.remainingT = 90;
+        timer.whiteFade = Group("WhiteFade", 0);
+        timer.explosionAudio = Event("event:/SFX/Explosion");
+
+        var display = Make("LockDisplay");
+        var slots = Enumerable.Range(1, 3).Select(i => Text("Slot" + i, "\u2014", display.transform)).ToArray();
+        var locks = Enumerable.Range(1, 4).Select(i => Usable<LockButton>("Lock" + i, new Vector3(i * 0.2f, 1, 8))).ToArray();
+        var digits = locks.Select((l, i) => Text("Digit" + (i + 1), "0", l.transform)).ToArray();
+        foreach (var l in locks)
+        {
+            l.usableComp = l.GetComponent<Usable>();
+            l.audioButtonDigit = Event("event:/SFX/LockDigit");
+        }
+
+        var generator = Usable<Generator>("Generator");
+        generator.timerScript = timer;
+        generator.buttonCylinder = Make("GeneratorButton").transform;
+        generator.buttonMat = generator.buttonCylinder.gameObject.AddComponent<Renderer>().material = new Material();
+        generator.generatorAudio = Make("GeneratorAudio");
+        generator.generatorDisplayText = Text("GeneratorDisplay", "");
+        generator.smokeParticles = new[] { Make("GeneratorSmoke").AddComponent<ParticleSystem>() };
+        generator.objectsTurnOn = digits.Select(d => d.gameObject).Prepend(display).ToArray();
+        generator.audioButton = Event("event:/SFX/GeneratorButton");
+
+        var secretDoor = Make("SecretDoor").transform;
+        var codeBehindDoor = Text("CodeBehindDoor", "", null, false);
+        var lever = Usable<Lever>("Lever");
+        lever.audioLever = Event("event:/SFX/Lever");
+        lever.audioFail = Event("event:/SFX/LockFail");
+        lever.audioSuccess = Event("event:/SFX/LockSuccess");
+        lever.codeBehindDoor = codeBehindDoor;
+        lever.timerScript = timer;
+        lever.displayActive = display;
+        lever.usables = locks.Select(l => l.usableComp).Append(lever.GetComponent<Usable>()).ToArray();
+        lever.digitsTexts = digits;
+        lever.displayTexts = slots;
+        lever.secretDoor = secretDoor;
+        lever.fadePanel = fade;
+
+        var card = Make("Card");
+        card.AddComponent<Usable>().onUse.AddListener(() => card.SetActive(false));
+        var box = Usable<UnlockBoxLevel>("CardBox");
+        box.card = card;
+        box.secretDoor = secretDoor;
+        box.generatorScript = generator;
+        box.planeDoor = Make("PlaneDoor");
+        box.codeBehindDoor = codeBehindDoor.gameObject;
+        box.audioCard = Event("event:/SFX/Card");
+        box.doorRumble = Event("event:/SFX/DoorRumble");
+        box.smokeDoors = Make("DoorSmoke").AddComponent<ParticleSystem>();
+        box.timerScript = timer;
+
+        foreach (var (name, axisX, position) in new[] { ("Drawer1", false, new Vector3(0, 0.0085f, 0)), ("Drawer2", true, new Vector3(0.006f, 0, 0)) })
+        {
+            var drawer = Usable<DrawerPull>(name, position);
+            drawer.usableComp = drawer.GetComponent<Usable>();
+            drawer.axisX = axisX;
+        }
+
+        var door = Usable<OpenRotate>("Door");
+        door.usableComp = door.GetComponent<Usable>();
+        door.openRotationValue = 90;
+        door.lockedAudioEvent = Event("event:/SFX/DoorLocked");
+        door.interactAudioEvent = Event("event:/SFX/DoorMove");
+        door.unlockAudioEvent = Event("event:/SFX/DoorUnlock");
+        var key = Make("Key");
+        key.AddComponent<Usable>().onUse.AddListener(() =>
+        {
+            door.Unlock();
+            key.SetActive(false);
+        });
+
+        var note = Usable<PaperPickup>("Note");
+        note.img = Make("NoteImage");
+        note.audioPickUp = Event("event:/SFX/Paper");
+        note.usableComp = note.GetComponent<Usable>();
+        Box("NoteZone", new Vector3(-3, 0, -2), new Vector3(3, 3, 2), trigger: true).AddComponent<PaperDistance>().paperScript = note;
+
+        var lens = Usable<LensZoom>("Lens");
+        lens.playerScript = player;
+        lens.fadePanel = Group("LensFade", 0);
+        lens.lensImageFade = Group("LensImage", 0);
+        lens.usableComp = lens.GetComponent<Usable>();
+        lens.audioZoom = Event("event:/SFX/LensZoom");
+
+        Usable<EndGame>("Exit").fadePanel = fade;
     }
 }

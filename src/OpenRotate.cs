@@ -53,6 +53,8 @@ public class OpenRotate : MonoBehaviour
                 transform.DOLocalRotate(new Vector3(0f, closeRotationValue, 0f), duration).SetEase(easeMode);
                 StartCoroutine(StopUsable(duration));
             }
+
+            isOpened = !isOpened;
         }
         else
         {
@@ -71,13 +73,11 @@ public class OpenRotate : MonoBehaviour
     }
 
     /// <summary>
-    /// Toggles isOpened on every call, so each OnUse path must call it exactly once. Use is blocked
-    /// for the tween duration.
+    /// Blocks use for the given time: the tween duration, or 0.5 s after a locked try. isOpened is
+    /// toggled by OnUse only when the door moves.
     /// </summary>
     IEnumerator StopUsable(float time)
     {
-        isOpened = !isOpened;
-        
         usableComp.enabled = false;
         yield return new WaitForSeconds(time);
         usableComp.enabled = true;

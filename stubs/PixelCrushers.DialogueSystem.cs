@@ -12,7 +12,7 @@ namespace PixelCrushers.DialogueSystem
         /// <summary>What the Dialogue System's selector does on the use key; false while the usable is off.</summary>
         public bool Use()
         {
-            if (!enabled) return false;
+            if (!enabled || !gameObject.activeInHierarchy) return false;
             gameObject.SendMessage("OnUse");
             onUse.Invoke();
             return true;

@@ -18,8 +18,8 @@ public class MainMenuTests
         using var game = new Game();
         Expect.InOrder(game.Run("click Play\nwait 3\nshow Panel\nshow Camera\nshow FadePanel\nshow Caption\nwait 4\nshow Caption\n"
                 + "wait 5\nshow Caption\nwait 4\nshow Caption\nwait 6\nshow\n"),
-            "FMOD event:/Music/FirstVisit on MainMenu", "Panel: active, position (0.00, 0.00, 0.00), rotation (0.00, 0.00, 0.00), alpha 0.00",
-            "Camera: active, position (20.00, 1.71, 0.68)", "alpha 1.00", "alpha 1.00, text \"You have decided to go explore a nearby cave.\"",
+            "FMOD event:/Music/FirstVisit on MainMenu", "Panel: active, position (0, 0, 0), rotation (0, 0, 0), alpha 0.00",
+            "Camera: active, position (20, 1.705, 0.68)", "alpha 1.00", "alpha 1.00, text \"You have decided to go explore a nearby cave.\"",
             "\"Everything is going as usual. A cave so peaceful, so quiet.\"", "\"Perhaps too quiet...\"",
             "\"You see the light, you know it is your only exit. The cave...\"", "Scene 1 loaded", "scene 1");
     }
@@ -30,7 +30,7 @@ public class MainMenuTests
         using var game = new Game("{\"Finished\":\"true\",\"Code\":\"4721\"}");
         Expect.InOrder(game.Run("click Play\nwait 3.5\nshow SecretDoor\nshow Camera\nshow Caption\nwait 4.5\nshow Caption\n"
                 + "wait 5\nshow Caption\nwait 4\nshow Caption\nwait 5\nshow\n"),
-            "FMOD event:/Music/SecondVisit on MainMenu", "SecretDoor: active, position (0.00, -6.00, 0.00)", "Camera: active, position (28.20, 1.71, 0.68)",
+            "FMOD event:/Music/SecondVisit on MainMenu", "SecretDoor: active, position (0, -6, 0)", "Camera: active, position (28.2, 1.705, 0.68)",
             "\"You have decided to go explore a nearby cave... again?\"", "\"This isn't your first time, is it?\"", "\"You already know now.\"",
             "\"Go forth, use your knowledge to seek the truth.\"", "Scene 1 loaded", "scene 1");
     }

@@ -15,8 +15,8 @@ public class PlayerTests
         using var game = new Game();
         Expect.InOrder(game.Run(Game.ToLevel + "show BlackPanel\nshow Rumble\nstick keyboard/wasd 0 1\nwait 1\nshow Player\nwait 6.2\n"
                 + "show BlackPanel\nshow Rumble\nshow\nshow Player\n"),
-            "BlackPanel: active, position (0.00, 0.00, 0.00), rotation (0.00, 0.00, 0.00), alpha 1.00", "Rumble: active",
-            "Player: active, position (0.00, 1.00, 0.00)", "alpha 0.00", "Rumble: inactive", "cursor Locked, hidden", "position (0.00, 1.00, 1.");
+            "BlackPanel: active, position (0, 0, 0), rotation (0, 0, 0), alpha 1.00", "Rumble: active",
+            "Player: active, position (0, 1, 0)", "alpha 0.00", "Rumble: inactive", "cursor Locked, hidden", "position (0, 1, 1.");
     }
 
     [Fact]
@@ -25,9 +25,9 @@ public class PlayerTests
         Expect.InOrder(Play("stick keyboard/wasd 0 1\nwait 1\nstick keyboard/wasd 0 0\nstick mouse/delta 20 0\nwait 0.02\nstick mouse/delta 0 0\nshow Player\n"
                 + "stick gamepad/rightStick 1 0\nwait 0.02\nstick gamepad/rightStick 0 0\nstick gamepad/leftStick 1 0\nwait 0.2\nshow Player\n"
                 + "stick mouse/delta 0 -400\nwait 0.02\nstick mouse/delta 0 800\nwait 0.02\nshow PlayerCamera\nstick mouse/delta 0 -20\nwait 0.02\nshow PlayerCamera\n"),
-            "Player: active, position (0.00, 1.00, 5.00), rotation (0.00, 10.00, 0.00)", "controls Mouse & Keyboard",
-            "Player: active, position (0.97, 1.00, 4.74), rotation (0.00, 15.00, 0.00)", "controls Gamepad",
-            "rotation (280.00, 15.00, 0.00)", "rotation (290.00, 15.00, 0.00)");
+            "Player: active, position (0, 1, 5), rotation (0, 10, 0)", "controls Mouse & Keyboard",
+            "Player: active, position (0.9659, 1, 4.7412), rotation (0, 15, 0)", "controls Gamepad",
+            "rotation (280, 15, 0)", "rotation (290, 15, 0)");
     }
 
     [Fact]
@@ -37,9 +37,9 @@ public class PlayerTests
                 + "stick keyboard/wasd 0 -1\nwait 2\nshow Player\nshow PlayerCamera\nstick keyboard/wasd 0 0\npress keyboard/leftCtrl\nwait 2\nshow Player\n"
                 + "stick keyboard/wasd 0 -1\nwait 0.3\nstick keyboard/wasd 0 0\nrelease keyboard/leftCtrl\nwait 1\nshow Player\n"
                 + "stick keyboard/wasd 0 -1\nwait 1\nstick keyboard/wasd 0 0\nwait 2\nshow Player\npress keyboard/space\nwait 0.3\nshow Player\nwait 1\nshow Player\n"),
-            "Player: active, position (0.00, 1.00, 6.13)", "field of view 69.92", "position (0.00, 1.00, -2.50)", "field of view 65.00",
-            "position (0.00, 0.60, -2.50), rotation (0.00, 0.00, 0.00), height 1.20", "position (0.00, 0.60, -3.40), rotation (0.00, 0.00, 0.00), height 1.20",
-            "height 2.00", "position (0.00, 1.9", "position (0.00, 1.00,");
+            "Player: active, position (0, 1, 6.1299)", "field of view 69.92", "position (0, 1, -2.5)", "field of view 65.00",
+            "position (0, 0.6, -2.5), rotation (0, 0, 0), height 1.20", "position (0, 0.6, -3.4), rotation (0, 0, 0), height 1.20",
+            "height 2.00", "position (0, 1.9", "position (0, 1, ");
     }
 
     [Fact]
@@ -47,7 +47,7 @@ public class PlayerTests
     {
         Expect.InOrder(Play("stick keyboard/wasd 0 1\nwait 3.5\nshow Player\nstick keyboard/wasd 0 -1\nwait 0.5\nshow Player\nstick keyboard/wasd 0 1\nwait 1.5\nshow Player\n"
                 + "wait 0.2\nshow Player\n"),
-            "position (0.00, 3.36, 11.50)", "position (0.00, 2.44, 11.50)", "position (0.00, 4.00, 12.90)", "position (0.00, 4.00, 13.90)");
+            "position (0, 3.36, 11.5)", "position (0, 2.44, 11.5)", "position (0, 4, 12.9)", "position (0, 4, 13.9)");
     }
 
     [Fact]
@@ -65,14 +65,14 @@ public class PlayerTests
     {
         Expect.InOrder(Play("press keyboard/escape\nrelease keyboard/escape\nslide Sensitivity 1\nslide Volume 0.25\npress keyboard/escape\nstick mouse/delta 20 0\nwait 0.02\n"
                 + "stick mouse/delta 0 0\nshow Player\nstick keyboard/wasd 0 1\nwait 0.5\n"),
-            "rotation (0.00, 20.00, 0.00)", "Footsteps on Player, Surface 0, volume 0.25");
+            "rotation (0, 20, 0)", "Footsteps on Player, Surface 0, volume 0.25");
     }
 
     [Fact]
     public void QuitAsksNoClosesTheQuestionYesQuits()
     {
-        Assert.EndsWith("Yes is not shown\nQuitPanel: active, position (0.00, 0.00, 0.00), rotation (0.00, 0.00, 0.00)\n"
-                + "QuitPanel: inactive, position (0.00, 0.00, 0.00), rotation (0.00, 0.00, 0.00)\nApplication quit\nGame Quit\n",
+        Assert.EndsWith("Yes is not shown\nQuitPanel: active, position (0, 0, 0), rotation (0, 0, 0)\n"
+                + "QuitPanel: inactive, position (0, 0, 0), rotation (0, 0, 0)\nApplication quit\nGame Quit\n",
             Play("show QuitPanel\npress keyboard/escape\nclick Yes\nclick Quit\nshow QuitPanel\nclick No\nshow QuitPanel\nclick Quit\nclick Yes\nshow\n"));
     }
 
