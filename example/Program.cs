@@ -22,7 +22,7 @@ static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (args.Length > 0) PlayerPrefs.path = args[0];
         Application.quitting += () => quit = true;
-        EngineLoop.scenes.AddRange(new Action[] { MainMenuScene, LevelScene, EmptyScene, EmptyScene });
+        EngineLoop.scenes.AddRange(new Action[] { MainMenuScene, LevelScene, FirstEndingScene, FinalScene });
         EngineLoop.Load(0);
         string line;
         while (!quit && (line = Console.ReadLine()) != null) Command(line.Split(' ', StringSplitOptions.RemoveEmptyEntries));
@@ -130,8 +130,6 @@ static class Program
     }
 
     static EventReference Event(string path) => new EventReference { Path = path };
-
-    static void EmptyScene() => Console.WriteLine("This scene is empty.");
 
     static void MainMenuScene()
     {
@@ -304,5 +302,38 @@ static class Program
         lens.audioZoom = Event("event:/SFX/LensZoom");
 
         Usable<EndGame>("Exit").fadePanel = fade;
+    }
+
+    static void FirstEndingScene()
+    {
+        var ending = Make("FirstEnding").AddComponent<FirstEnding>();
+        ending.fadeText = Group("Caption", 0);
+        ending.text = ending.fadeText.gameObject.AddComponent<TMP_Text>();
+    }
+
+    /// <summary>The player in a room with the chair that ends the game.</summary>
+    static void FinalScene()
+    {
+        var player = Player();
+        Box("Floor", new Vector3(-6, -1, -6), new Vector3(6, 0, 6), "Ground");
+        var manager = Make("FinishManager").AddComponent<FinishManager>();
+        manager.panelBlack = Group("BlackPanel", 0);
+        manager.stepsAudio = Event("event:/Player/EnterSteps");
+        manager.playerScript = player;
+        manager.player = player.transform;
+        Make("StartFinish").AddComponent<StartFinish>().panel = Group("StartPanel", 1);
+
+        var chair = Usable<ChairEnd>("Chair", new Vector3(0, 0, 3));
+        chair.endPoint = Make("EndPoint", null, new Vector3(0, 1.2f, 3)).transform;
+        chair.endPoint.rotation = Quaternion.Euler(20, 180, 0);
+        chair.player = player.transform;
+        chair.cam = player.cameraTransform;
+        chair.playerScript = player;
+        chair.characterController = player.GetComponent<CharacterController>();
+        chair.crosshair = Make("Crosshair");
+        chair.monitorMat = Make("Monitor").AddComponent<Renderer>().material = new Material();
+        chair.fadePanel = Group("FadePanel", 0);
+        chair.text = Group("Caption", 0);
+        chair.textText = chair.text.gameObject.AddComponent<TMP_Text>();
     }
 }
