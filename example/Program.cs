@@ -103,9 +103,9 @@ static class Program
         return o;
     }
 
-    static CanvasGroup Group(string name, float alpha, Transform parent = null)
+    static CanvasGroup Group(string name, float alpha)
     {
-        var group = Make(name, parent).AddComponent<CanvasGroup>();
+        var group = Make(name).AddComponent<CanvasGroup>();
         group.alpha = alpha;
         return group;
     }

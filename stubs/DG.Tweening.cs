@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutQuad, InExpo, OutExpo, InOutBack }
+    public enum Ease { Unset, InSine, OutQuad, InExpo, OutExpo, InOutBack }
 
     public enum RotateMode { Fast, LocalAxisAdd }
 
@@ -64,7 +64,6 @@ namespace DG.Tweening
             const float back = 1.70158f * 1.525f;
             switch (ease)
             {
-                case Ease.Linear: return t;
                 case Ease.InSine: return 1 - MathF.Cos(t * MathF.PI / 2);
                 case Ease.InExpo: return t <= 0 ? 0 : MathF.Pow(2, 10 * (t - 1));
                 case Ease.OutExpo: return t >= 1 ? 1 : 1 - MathF.Pow(2, -10 * t);

@@ -65,7 +65,7 @@ namespace UnityEngine.InputSystem
         internal static InputControl Control(string path) => Find(path) ?? throw new ArgumentException("No control " + path);
     }
 
-    public enum InputActionPhase { Disabled, Waiting, Started, Performed, Canceled }
+    public enum InputActionPhase { Started, Performed, Canceled }
 
     /// <summary>
     /// Started and performed when a bound control leaves rest, performed again as it changes,
@@ -110,7 +110,6 @@ namespace UnityEngine.InputSystem
             public InputActionPhase phase { get; }
             public InputControl control { get; }
             public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
 
             internal CallbackContext(InputActionPhase phase, InputControl control)

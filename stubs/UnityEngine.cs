@@ -208,7 +208,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
             var behaviours = Behaviours(objects).Where(m => m.awoken && m.enabled).ToList();
             foreach (var m in behaviours.Where(m => !m.started))
             {
@@ -267,7 +266,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float time { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float timeScale = 1;
     }
@@ -280,7 +278,7 @@ namespace UnityEngine
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { None, Locked }
 
     public static class Cursor
     {
