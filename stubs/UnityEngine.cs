@@ -201,7 +201,7 @@ namespace UnityEngine
             scenes[index]();
             Debug.Log($"Scene {index} loaded");
             live = true;
-            foreach (var m in Behaviours(objects.ToList())) if (!m.awoken && m.gameObject.activeInHierarchy) Wake(m);
+            foreach (var m in Behaviours(objects)) if (!m.awoken && m.gameObject.activeInHierarchy) Wake(m);
         }
 
         public static void Frame()
