@@ -32,6 +32,7 @@ public class Generator : MonoBehaviour
     /// </summary>
     private void Start()
     {
+        generatorOn = false;
         generatorAudio.SetActive(false);
         generatorDisplayText.text = "POWER\nOFF";
         buttonMat.DOColor(Color.red, 0f);

@@ -97,6 +97,8 @@ public class LensZoom : MonoBehaviour
 
     void OnDisable()
     {
+        _playerInputActions.Player.Interact.started -= OnInteractInput;
+        _playerInputActions.Player.Interact.canceled -= OnInteractInput;
         _playerInputActions.Player.Interact.Disable();
     }
 }

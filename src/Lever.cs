@@ -50,7 +50,7 @@ public class Lever : MonoBehaviour
             // matching the menu's Substring reads.
             for (int i = 0; i < 4; i++)
             {
-                var randomNumber = Random.Range(0, 9).ToString();
+                var randomNumber = Random.Range(0, 10).ToString();
                 _realCodeAnswer = _realCodeAnswer + randomNumber; 
             }
             

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Marks the paper as read as soon as anything leaves this trigger.
+/// Marks the paper as read when anything leaves this trigger while its note is shown.
 /// </summary>
 public class PaperDistance : MonoBehaviour
 {
@@ -9,6 +9,9 @@ public class PaperDistance : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        paperScript.read=true;
+        if (paperScript.img.activeSelf)
+        {
+            paperScript.read=true;
+        }
     }
 }

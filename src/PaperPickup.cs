@@ -96,6 +96,8 @@ public class PaperPickup : MonoBehaviour
 
     private void OnDisable()
     {
+        _playerInputActions.Player.Interact.started -= OnInteractInput;
+        _playerInputActions.Player.Interact.canceled -= OnInteractInput;
         _playerInputActions.Player.Interact.Disable();
     }
 }

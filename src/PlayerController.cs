@@ -169,6 +169,12 @@ public class PlayerController : MonoBehaviour{
         else
         {
             isFalling = false;
+            // On the ground the speed of the last fall is dropped, keeping one frame of gravity to
+            // hold the controller down, so the next fall starts from rest.
+            if (characterController.isGrounded && moveDirection.y < 0)
+            {
+                moveDirection.y = -gravity * Time.deltaTime;
+            }
         }
 
         // ### PLAYER MOVEMENT ###
@@ -391,6 +397,16 @@ public class PlayerController : MonoBehaviour{
 
     public void OnDisable()
     {
+        playerInput.onActionTriggered -= ControlScheme;
+        movementAction.performed -= OnMoveInput;
+        lookAction.performed -= OnLookInput;
+        playerInputActions.Player.Jump.started -= OnJumpInput;
+        playerInputActions.Player.Sprint.started -= OnSprintInput;
+        playerInputActions.Player.Sprint.canceled -= OnSprintInput;
+        playerInputActions.Player.Crouch.started -= OnCrouchInput;
+        playerInputActions.Player.Crouch.canceled -= OnCrouchInput;
+        playerInputActions.Player.Cancel.started -= OnCancelInput;
+
         movementAction.Disable();
         lookAction.Disable();
 

@@ -66,6 +66,7 @@ public class SettingsMenu : MonoBehaviour
 
     private void OnDisable()
     {
+        _playerInputActions.Player.Cancel.performed -= OnCancelInput;
         _playerInputActions.Player.Cancel.Disable();
     }
 

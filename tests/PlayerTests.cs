@@ -36,10 +36,11 @@ public class PlayerTests
         Expect.InOrder(Play("press keyboard/leftShift\nstick keyboard/wasd 0 1\nwait 1\nshow Player\nshow PlayerCamera\nrelease keyboard/leftShift\n"
                 + "stick keyboard/wasd 0 -1\nwait 2\nshow Player\nshow PlayerCamera\nstick keyboard/wasd 0 0\npress keyboard/leftCtrl\nwait 2\nshow Player\n"
                 + "stick keyboard/wasd 0 -1\nwait 0.3\nstick keyboard/wasd 0 0\nrelease keyboard/leftCtrl\nwait 1\nshow Player\n"
-                + "stick keyboard/wasd 0 -1\nwait 1\nstick keyboard/wasd 0 0\nwait 2\nshow Player\npress keyboard/space\nwait 0.3\nshow Player\nwait 1\nshow Player\n"),
+                + "stick keyboard/wasd 0 -1\nwait 1\nstick keyboard/wasd 0 0\nwait 2\nshow Player\npress keyboard/space\nwait 0.3\nshow Player\nwait 1\nshow Player\n"
+                + "stick keyboard/wasd -1 0\nwait 1.4\nshow Player\n"),
             "Player: active, position (0, 1, 6.1299)", "field of view 69.92", "position (0, 1, -2.5)", "field of view 65.00",
             "position (0, 0.6, -2.5), rotation (0, 0, 0), height 1.20", "position (0, 0.6, -3.4), rotation (0, 0, 0), height 1.20",
-            "height 2.00", "position (0, 1.9", "position (0, 1, ");
+            "height 2.00", "position (0, 1.9", "position (0, 1, ", "position (-7, 0.94");
     }
 
     [Fact]

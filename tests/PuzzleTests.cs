@@ -34,8 +34,8 @@ public class PuzzleTests
     [Fact]
     public void NoteShowsUntilInteractOrWalkingOutOfItsZone()
     {
-        Expect.InOrder(Play("use Note\nshow NoteImage\npress keyboard/e\nwait 0.1\nrelease keyboard/e\nshow NoteImage\nuse Note\nshow NoteImage\n"
-                + "stick keyboard/wasd 0 1\nwait 1\nshow NoteImage\n"),
+        Expect.InOrder(Play("use Note\nshow NoteImage\npress keyboard/e\nwait 0.1\nrelease keyboard/e\nshow NoteImage\nstick keyboard/wasd 0 1\nwait 1\n"
+                + "use Note\nwait 0.1\nshow NoteImage\nstick keyboard/wasd 0 -1\nwait 1\nstick keyboard/wasd 0 1\nwait 1\nshow NoteImage\n"),
             "FMOD event:/SFX/Paper on Note", "NoteImage: active", "NoteImage: inactive", "NoteImage: active", "NoteImage: inactive");
     }
 
