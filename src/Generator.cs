@@ -134,9 +134,9 @@ public class Generator : MonoBehaviour
     /// </summary>
     private void PlayAudio(EventReference audioEvent)
     {
-        FMOD.Studio.EventInstance tempBtnSfx = RuntimeManager.CreateInstance(audioEvent);
-        RuntimeManager.AttachInstanceToGameObject(tempBtnSfx, transform);
-        tempBtnSfx.start();
-        tempBtnSfx.release();
+        FMOD.Studio.EventInstance instance = RuntimeManager.CreateInstance(audioEvent);
+        RuntimeManager.AttachInstanceToGameObject(instance, transform);
+        instance.start();
+        instance.release();
     }
 }

@@ -165,9 +165,9 @@ public class Lever : MonoBehaviour
 
     private void PlayAudio(EventReference audioEvent)
     {
-        FMOD.Studio.EventInstance tempBtnSfx = RuntimeManager.CreateInstance(audioEvent);
-        RuntimeManager.AttachInstanceToGameObject(tempBtnSfx, transform);
-        tempBtnSfx.start();
-        tempBtnSfx.release();
+        FMOD.Studio.EventInstance instance = RuntimeManager.CreateInstance(audioEvent);
+        RuntimeManager.AttachInstanceToGameObject(instance, transform);
+        instance.start();
+        instance.release();
     }
 }

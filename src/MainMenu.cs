@@ -146,10 +146,10 @@ public class MainMenu : MonoBehaviour
     {
         // Same fire-and-forget pattern: released right after start, so FMOD frees it when playback
         // ends.
-        FMOD.Studio.EventInstance o = RuntimeManager.CreateInstance(audioEvent);
-        RuntimeManager.AttachInstanceToGameObject(o, transform);
-        o.start();
-        o.release();
+        FMOD.Studio.EventInstance instance = RuntimeManager.CreateInstance(audioEvent);
+        RuntimeManager.AttachInstanceToGameObject(instance, transform);
+        instance.start();
+        instance.release();
     }
 
     public void QuitGame()

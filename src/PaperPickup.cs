@@ -53,10 +53,10 @@ public class PaperPickup : MonoBehaviour
     
     private void PlayAudio(EventReference audioEvent)
     {
-        FMOD.Studio.EventInstance o = RuntimeManager.CreateInstance(audioEvent);
-        RuntimeManager.AttachInstanceToGameObject(o, transform);
-        o.start();
-        o.release();
+        FMOD.Studio.EventInstance instance = RuntimeManager.CreateInstance(audioEvent);
+        RuntimeManager.AttachInstanceToGameObject(instance, transform);
+        instance.start();
+        instance.release();
     }
 
     /// <summary>

@@ -88,10 +88,10 @@ public class PlayerMovementAudio : MonoBehaviour
 
     void PlayFootstep()
     {
-        FMOD.Studio.EventInstance o = RuntimeManager.CreateInstance(footstepsEvent);
-        RuntimeManager.AttachInstanceToGameObject(o, playerTransform);
-        o.setParameterByName(surfaceParameter, surfaceValue);
-        o.start();
-        o.release(); 
+        FMOD.Studio.EventInstance instance = RuntimeManager.CreateInstance(footstepsEvent);
+        RuntimeManager.AttachInstanceToGameObject(instance, playerTransform);
+        instance.setParameterByName(surfaceParameter, surfaceValue);
+        instance.start();
+        instance.release(); 
     }
 }
